@@ -17,42 +17,42 @@ namespace WinLive.Mobile.SkyDrive.Common
         {
             add
             {
-                PropertyChangedEventHandler _originalValue;
+                PropertyChangedEventHandler originalValue;
 
-                PropertyChangedEventHandler _lastValue
+                PropertyChangedEventHandler lastValue
                     = _propertyChangedEvent;
 
                 // Delegates are immutable, so Combine builds a new list. If another thread changed
                 // the field after it was read, retry with the value it left.
                 do
                 {
-                    _originalValue = _lastValue;
+                    originalValue = lastValue;
 
-                    _lastValue = Interlocked.CompareExchange<PropertyChangedEventHandler>(
+                    lastValue = Interlocked.CompareExchange<PropertyChangedEventHandler>(
                                      ref _propertyChangedEvent,
-                                     (PropertyChangedEventHandler)Delegate.Combine(_originalValue, value),
-                                     _originalValue);
+                                     (PropertyChangedEventHandler)Delegate.Combine(originalValue, value),
+                                     originalValue);
                 }
-                while (_lastValue != _originalValue);
+                while (lastValue != originalValue);
             }
 
             remove
             {
-                PropertyChangedEventHandler _originalValue;
+                PropertyChangedEventHandler originalValue;
 
-                PropertyChangedEventHandler _lastValue
+                PropertyChangedEventHandler lastValue
                     = _propertyChangedEvent;
 
                 do
                 {
-                    _originalValue = _lastValue;
+                    originalValue = lastValue;
 
-                    _lastValue = Interlocked.CompareExchange(
+                    lastValue = Interlocked.CompareExchange(
                                      ref _propertyChangedEvent,
-                                     (PropertyChangedEventHandler)Delegate.Remove(_originalValue, value),
-                                     _originalValue);
+                                     (PropertyChangedEventHandler)Delegate.Remove(originalValue, value),
+                                     originalValue);
                 }
-                while (_lastValue != _originalValue);
+                while (lastValue != originalValue);
             }
         }
 
