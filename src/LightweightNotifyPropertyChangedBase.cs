@@ -28,7 +28,7 @@ namespace WinLive.Mobile.SkyDrive.Common
                 {
                     originalValue = lastValue;
 
-                    lastValue = Interlocked.CompareExchange<PropertyChangedEventHandler>(
+                    lastValue = Interlocked.CompareExchange(
                                      ref _propertyChangedEvent,
                                      (PropertyChangedEventHandler)Delegate.Combine(originalValue, value),
                                      originalValue);
@@ -56,7 +56,7 @@ namespace WinLive.Mobile.SkyDrive.Common
             }
         }
 
-        protected void RaisePropertyChanged(Expression<System.Func<object>> propertyExpression)
+        protected void RaisePropertyChanged(Expression<Func<object>> propertyExpression)
         {
             _propertyChangedEvent.Raise(this, propertyExpression);
         }
