@@ -90,14 +90,12 @@ namespace WinLive.Mobile.SkyDrive.Common
         {
             _lock.EnterReadLock();
 
-            T item;
-
             // Until the buffer is full, the oldest item is in slot 0. After that, it is the slot
             // just past the newest. Example: capacity 3 after adding a..e holds [d,e,c] with
             // _currentPosition 1, so offset 2 yields c, d, e.
             int offset = _size < _items.Length ? 0 : (_currentPosition + 1) % _items.Length;
 
-            item = _items[(offset + index) % _items.Length];
+            T item = _items[(offset + index) % _items.Length];
 
             _lock.ExitReadLock();
 
